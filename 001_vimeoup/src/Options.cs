@@ -143,7 +143,7 @@ namespace vimeoup
                 "Resuming a broken upload:\n" +
                 "    {0} --resume\n\n" +
                 "Replacing a video:\n" +
-                "    {0} --replace VIDEOID --file \"D:\\MyFile.mp4\"\n\n" +
+                "    {0} --videoid VIDEOID --file \"D:\\MyFile.mp4\"\n\n" +
                 "Advanced upload controls:\n" +
                 "    {0} --chunksize BYTES\n" +
                 "    Chunk size in bytes. Default is 1048576: ({0} --chunksize 1048576)\n\n" +

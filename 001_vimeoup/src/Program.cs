@@ -138,6 +138,9 @@ namespace vimeoup
                 Console.WriteLine("Redirect URL Changed to {0}.", Settings.Default.RedirectUrl);
             }
 
+            if (!string.IsNullOrWhiteSpace(options.Token))
+                Settings.Default.Token = options.Token;
+
             if (!string.IsNullOrWhiteSpace(options.FilePath))
             {
                 Settings.Default.FilePath = options.FilePath;
