@@ -67,7 +67,14 @@ namespace Tests
         {
             var client = new WebClient();
             client.Headers["Content-Range"] = string.Format("bytes {0}-{1}/{2}", from, from + data.Length - 1, total);
-            client.UploadData(link, "PUT", data);
+            try
+            {
+                client.UploadData(link, "PUT", data);
+            }
+            catch (WebException ex) when (ex.Message.Contains("308"))
+            {
+                // A YouTube session answers a part with 308, which WebClient takes for a failure.
+            }
         }
 
         public static Dictionary<string, object> Json(string text)
