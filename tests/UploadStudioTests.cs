@@ -38,8 +38,7 @@ namespace Tests
                 thread.IsBackground = true;
                 thread.Start();
 
-                while (Logic.yc == null)
-                    Thread.Sleep(50);
+                WaitUntil(() => Logic.yc != null);
 
                 form = MainForm.DefaultForm;
             }
@@ -61,12 +60,23 @@ namespace Tests
             form.Invoke(action);
         }
 
+        /// <summary>
+        /// Waits a minute at most, so that a dialog that nobody answers fails the test.
+        /// </summary>
+        static void WaitUntil(Func<bool> done)
+        {
+            for (int i = 0; !done(); i++)
+            {
+                Assert.True(i < 1200, "timed out");
+                Thread.Sleep(50);
+            }
+        }
+
         static void UploadAll()
         {
             OnWindow(Logic.StartUpload);
 
-            while (OnWindow(() => Logic.UploaderActive || Logic.Worker.IsBusy))
-                Thread.Sleep(50);
+            WaitUntil(() => OnWindow(() => !Logic.UploaderActive && !Logic.Worker.IsBusy));
         }
 
         /// <summary>
@@ -162,8 +172,7 @@ namespace Tests
                 Logic.StopUpload();
             });
 
-            while (OnWindow(() => Logic.Worker.IsBusy))
-                Thread.Sleep(50);
+            WaitUntil(() => OnWindow(() => !Logic.Worker.IsBusy));
 
             Assert.Equal(new[] { true, false }, Logic.UploadQueue.Select(i => i.Done));
             Assert.EndsWith("Ready.", form.lblStatus.Text);
