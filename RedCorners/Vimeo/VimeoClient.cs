@@ -76,12 +76,20 @@ namespace RedCorners.Vimeo
         /// </summary>
         public string Request(string url, string method, bool json, string parameters = "")
         {
-            url = url.StartsWith("/") ? apiRoot + url : url;
+            url = Url(url);
 
             if (method == "GET" && !string.IsNullOrEmpty(parameters))
                 url += (url.Contains("?") ? "&" : "?") + parameters;
 
             return Web.Read(Web.Send(method, url, AccessToken, json ? Web.JsonType : Web.FormType, Web.Bytes(parameters ?? ""), VerboseCallback), VerboseCallback);
+        }
+
+        /// <summary>
+        /// URLs that start with "/" are relative to the API root.
+        /// </summary>
+        string Url(string url)
+        {
+            return url.StartsWith("/") ? apiRoot + url : url;
         }
 
         public string Request(string url, Dictionary<string, string> payload, string method, bool json)
@@ -124,7 +132,7 @@ namespace RedCorners.Vimeo
             if (!uploaded)
                 return null;
 
-            using (var response = Web.Send("DELETE", ticket.CompleteUri.StartsWith("/") ? apiRoot + ticket.CompleteUri : ticket.CompleteUri, AccessToken, null, null, VerboseCallback))
+            using (var response = Web.Send("DELETE", Url(ticket.CompleteUri), AccessToken, null, null, VerboseCallback))
                 return response.Headers["Location"];
         }
     }
