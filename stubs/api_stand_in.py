@@ -13,7 +13,7 @@ import re
 import sys
 import uuid
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
-from urllib.parse import parse_qsl, urlsplit
+from urllib.parse import parse_qsl, unquote, urlsplit
 
 USER = {"uri": "/users/1", "name": "Stand-in User"}
 codes, tokens, refresh_tokens = set(), set(), set()
@@ -162,7 +162,7 @@ class Handler(BaseHTTPRequestHandler):
                         video[name] = value
                 return self.answer(200, vimeo_view(vid))
             if self.command == "PUT" and m.group(2):
-                video["tags"].append(m.group(2))
+                video["tags"].append(unquote(m.group(2)))
                 return self.answer(204)
             if self.command == "PUT" and m.group(3):
                 video["albums"].append(m.group(3))

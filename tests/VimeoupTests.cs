@@ -125,7 +125,7 @@ namespace Tests
         {
             LogIn();
             string meta = Path.Combine(home, "meta.txt");
-            File.WriteAllText(meta, "[title]\nFrom file\n[description]\nOld\n[tags]\nx,y\n[privacyview]\nunlisted\n");
+            File.WriteAllText(meta, "[title]\nFrom file\n[description]\nOld\n[tags]\nx,y\n[privacyview]\nunlisted\n[license]\nby-sa\n");
 
             var video = Video(Run(null, "--meta", meta, "--file", StandIn.NewFile(1000), "-d", "From options"));
 
@@ -133,6 +133,7 @@ namespace Tests
             Assert.Equal("From options", video["description"]);
             Assert.Equal("unlisted", ((Dictionary<string, object>)video["privacy"])["view"]);
             Assert.Equal(new[] { "x", "y" }, Names(video["tags"]));
+            Assert.Equal("by-sa", video["license"]);
         }
 
         [Fact]

@@ -103,10 +103,6 @@ namespace vimeoup
         [CommandLine.Option("privacyembed", DefaultValue = "", HelpText = "Embed Privacy settings")]
         public string PrivacyEmbed { get; set; }
 
-        /// <summary>
-        /// Unlike the other metadata options, this value is always copied into the settings, so
-        /// leaving it out clears any saved license.
-        /// </summary>
         [CommandLine.Option("license", DefaultValue = "", HelpText = "License")]
         public string License { get; set; }
 

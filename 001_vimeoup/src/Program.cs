@@ -29,7 +29,7 @@ namespace vimeoup
                 Console.WriteLine("No arguments specified. Entering interactive mode. Enter -h for help.");
                 PushColor(ConsoleColor.Green);
                 Console.Write("> ");
-                string cmd = Console.ReadLine();
+                string cmd = Console.ReadLine() ?? "";
                 PopColor();
 
                 // In interactive mode, arguments are separated by commas rather than spaces, e.g.
@@ -50,6 +50,7 @@ namespace vimeoup
                     Console.WriteLine("Error! {0}", ex.Message);
                     Console.WriteLine(string.Join(" ", args));
                     Console.Write(ex.InnerException);
+                    PopColor();
                 }
             }
 
@@ -172,9 +173,8 @@ namespace vimeoup
             if (!string.IsNullOrWhiteSpace(options.PrivacyEmbed))
                 Settings.Default.PrivacyEmbed = options.PrivacyEmbed;
 
-            // This is copied unconditionally, so an empty option erases a license set by the meta
-            // file.
-            Settings.Default.License = options.License;
+            if (!string.IsNullOrWhiteSpace(options.License))
+                Settings.Default.License = options.License;
 
             // Save arguments.
             Settings.Default.Save();
@@ -298,6 +298,7 @@ namespace vimeoup
                 {
                     PushColor(ConsoleColor.Red);
                     Console.WriteLine("File {0} not found. Aborting upload.", Settings.Default.FilePath);
+                    PopColor();
 
                     return false;
                 }
@@ -390,7 +391,7 @@ namespace vimeoup
                         if (string.IsNullOrWhiteSpace(tag))
                             continue;
 
-                        vc.Request(string.Format("{0}/tags/{1}", video_resource, tag), "PUT", false, "");
+                        vc.Request(string.Format("{0}/tags/{1}", video_resource, Uri.EscapeDataString(tag.Trim())), "PUT", false, "");
                     }
 
                     if (!string.IsNullOrWhiteSpace(options.Album))
