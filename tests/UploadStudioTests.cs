@@ -92,6 +92,7 @@ namespace Tests
         public void QueuedFilesUploadToEachServerWithTheirMetadata()
         {
             string vimeoFile = StandIn.NewFile(600000), youTubeFile = StandIn.NewFile(500000), replacement = StandIn.NewFile(3000);
+            string unedited = StandIn.NewFile(300000);
             string token = Settings.Default.VimeoAccessCode;
             var old = Logic.vc.GetTicket(null);
             string replaced = Logic.vc.Upload(StandIn.NewFile(1000), old, 262144, 1, 0);
@@ -101,6 +102,7 @@ namespace Tests
                 Logic.AddToQueue(vimeoFile, "Vimeo", null);
                 Logic.AddToQueue(youTubeFile, "YouTube", null);
                 Logic.AddToQueue(replacement, "Vimeo", replaced.Split('/').Last());
+                Logic.AddToQueue(unedited, "YouTube", null);
             });
             var vimeo = (VimeoUploadInformation)Logic.UploadQueue[0];
             vimeo.ChunkSize = 262144;
@@ -114,7 +116,7 @@ namespace Tests
 
             UploadAll();
 
-            Assert.Equal(new[] { "Done", "Done", "Done" }, OnWindow(() => form.dataGrid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[3].Value).ToArray()));
+            Assert.Equal(new[] { "Done", "Done", "Done", "Done" }, OnWindow(() => form.dataGrid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[3].Value).ToArray()));
             Assert.True(OnWindow(() => form.btnStart.Enabled && !form.btnStop.Enabled));
 
             var video = standIn.Get(Uploaded("Vimeo clip"), token);
@@ -126,6 +128,10 @@ namespace Tests
             Assert.Equal(StandIn.Md5(File.ReadAllBytes(youTubeFile)), item["md5"]);
             Assert.Equal("YouTube clip", ((Dictionary<string, object>)item["snippet"])["title"]);
             Assert.Equal("unlisted", ((Dictionary<string, object>)item["status"])["privacyStatus"]);
+            // Each upload's progress stays its own, and an unedited one keeps its file name.
+            Assert.Equal(500000, youTube.Feedback.ContentSize);
+            item = (Dictionary<string, object>)((System.Collections.IList)standIn.Get("/youtube/v3/videos?id=" + Uploaded(Path.GetFileName(unedited)), Logic.yc.AccessToken)["items"])[0];
+            Assert.Equal(Path.GetFileName(unedited), ((Dictionary<string, object>)item["snippet"])["title"]);
 
             Assert.Equal(replaced, Uploaded(Path.GetFileName(replacement)));
             Assert.Equal(StandIn.Md5(File.ReadAllBytes(replacement)), standIn.Get(replaced, token)["md5"]);
@@ -176,6 +182,19 @@ namespace Tests
 
             Assert.Equal(new[] { true, false }, Logic.UploadQueue.Select(i => i.Done));
             Assert.EndsWith("Ready.", form.lblStatus.Text);
+        }
+
+        [Fact]
+        public void AFailedUploadStopsTheQueueInsteadOfRetrying()
+        {
+            string file = StandIn.NewFile(1000);
+            OnWindow(() => Logic.AddToQueue(file, "Vimeo", null));
+            File.Delete(file);
+
+            UploadAll();
+
+            Assert.False(Logic.UploadQueue[0].Done);
+            Assert.Single(OnWindow(() => Logic.Logs.Where(l => l.Contains("Error in uploading " + Path.GetFileName(file))).ToList()));
         }
     }
 }

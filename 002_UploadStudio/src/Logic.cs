@@ -213,8 +213,11 @@ namespace UploadStudio
 			newInfo.Path = filename;
 			newInfo.Title = earlierData.Name;
 			newInfo.Description = "";
+			if (newInfo is YouTubeUploadInformation youTubeInfo)
+				youTubeInfo.Meta.Title = newInfo.Title;
 
-			UploadQueue.Add(newInfo);
+			lock (UploadQueue)
+				UploadQueue.Add(newInfo);
 			RefillQueueUI();
 			SaveQueue();
 			SetStatus(String.Format("Added file {0} for provider {1}.", newInfo.Title, provider));
@@ -280,15 +283,19 @@ namespace UploadStudio
         private static void Worker_DoWork(object sender, DoWorkEventArgs e)
         {
             UploadInformation nextUploadInfo = null;
-            foreach (var info in UploadQueue)
+            lock (UploadQueue)
             {
-                if (!info.IsFinished() && !info.Done)
+                foreach (var info in UploadQueue)
                 {
-                    nextUploadInfo = info;
-                    break;
+                    if (!info.IsFinished() && !info.Done)
+                    {
+                        nextUploadInfo = info;
+                        break;
+                    }
                 }
             }
 
+            e.Result = nextUploadInfo;
 			if (nextUploadInfo != null)
 			{
 				nextUploadInfo.Upload();
@@ -311,12 +318,16 @@ namespace UploadStudio
 
             SaveQueue();
 
+            if (e.Error != null)
+                SetStatus(e.Error.Message);
+
             if (!UploaderActive)
             {
                 // Currently idle.
                 SetStatus("Ready.");
             }
-			else if (nextUploadInfo == null)
+			// An item that is still unfinished after its turn failed, so the queue stops there.
+			else if (nextUploadInfo == null || e.Error != null || nextUploadInfo == e.Result)
 			{
 				StopUpload();
 			}
@@ -456,7 +467,8 @@ namespace UploadStudio
 				return false;
 			}
 
-            UploadQueue.Remove(Links[row]);
+            lock (UploadQueue)
+                UploadQueue.Remove(Links[row]);
 			Links.Remove(row);
 
             SaveQueue();

@@ -137,7 +137,7 @@ namespace UploadStudio
                 md.Add("description", Description.Replace("\\n", "\n"));
                 md.Add("privacy.view", PrivacyView);
                 md.Add("privacy.embed", PrivacyEmbed);
-                md.Add("review_link", "false");
+                md.Add("review_link", ReviewLink);
                 // A dash stands for no licence and is sent as an empty value.
                 if (License == "-")
                     License = "";
@@ -157,7 +157,7 @@ namespace UploadStudio
                 {
                     if (string.IsNullOrWhiteSpace(_tag))
                         continue;
-                    Logic.vc.Request($"{videoUri}/tags/{_tag}", "PUT", false);
+                    Logic.vc.Request($"{videoUri}/tags/{Uri.EscapeDataString(_tag.Trim())}", "PUT", false);
                 }
 
                 // add to album

@@ -44,7 +44,7 @@ namespace UploadStudio
                 Logic.SetStatus("Uploading " + base.Path);
                 FileInfo info = new FileInfo(base.Path);
                 info.Length.ToString();
-                Logic.yc.UploadCallback += new Action<VerifyFeedback>(UploadCallback);
+                Logic.yc.UploadCallback = new Action<VerifyFeedback>(UploadCallback);
                 // Reusing a stored session Url lets a restarted upload continue from LastByte
                 // instead of opening a new session.
                 if (this.Url == null)
