@@ -143,9 +143,11 @@ namespace Tests
             string file = StandIn.NewFile(8 << 20);
             string md5 = StandIn.Md5(File.ReadAllBytes(file));
 
-            var interrupted = Start("--file", file, "--chunksize", "262144", "--nobar");
-            // The second progress line comes after the first LastByte was saved.
+            var interrupted = Start("--file", file, "--chunksize", "262144", "--nobar", "--verbose");
+            // The request after the second progress line comes once that LastByte was saved, so
+            // the kill does not cut the settings file short.
             while (!interrupted.StandardOutput.ReadLine().StartsWith("524288/")) { }
+            while (!interrupted.StandardOutput.ReadLine().StartsWith("PUT ")) { }
             interrupted.Kill();
             interrupted.WaitForExit();
 
