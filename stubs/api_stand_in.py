@@ -73,7 +73,7 @@ class Handler(BaseHTTPRequestHandler):
 
     def handle_any(self):
         url = urlsplit(self.path)
-        path, query = url.path, dict(parse_qsl(url.query))
+        path, query = unquote(url.path), dict(parse_qsl(url.query))
         self.base = "http://" + self.headers["Host"]
         form = self.params()
         key = (self.command, path)
@@ -162,7 +162,7 @@ class Handler(BaseHTTPRequestHandler):
                         video[name] = value
                 return self.answer(200, vimeo_view(vid))
             if self.command == "PUT" and m.group(2):
-                video["tags"].append(unquote(m.group(2)))
+                video["tags"].append(m.group(2))
                 return self.answer(204)
             if self.command == "PUT" and m.group(3):
                 video["albums"].append(m.group(3))

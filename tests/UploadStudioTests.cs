@@ -88,6 +88,14 @@ namespace Tests
                 .Last(m => m.Success).Groups[1].Value);
         }
 
+        /// <summary>
+        /// The stand-in's view of the YouTube video that the status line reported for this title.
+        /// </summary>
+        Dictionary<string, object> YouTubeVideo(string title)
+        {
+            return (Dictionary<string, object>)((System.Collections.IList)standIn.Get("/youtube/v3/videos?id=" + Uploaded(title), Logic.yc.AccessToken)["items"])[0];
+        }
+
         [Fact]
         public void QueuedFilesUploadToEachServerWithTheirMetadata()
         {
@@ -124,14 +132,13 @@ namespace Tests
             Assert.Equal("nobody", ((Dictionary<string, object>)video["privacy"])["view"]);
             Assert.Equal(2, ((System.Collections.ICollection)video["tags"]).Count);
 
-            var item = (Dictionary<string, object>)((System.Collections.IList)standIn.Get("/youtube/v3/videos?id=" + Uploaded("YouTube clip"), Logic.yc.AccessToken)["items"])[0];
+            var item = YouTubeVideo("YouTube clip");
             Assert.Equal(StandIn.Md5(File.ReadAllBytes(youTubeFile)), item["md5"]);
             Assert.Equal("YouTube clip", ((Dictionary<string, object>)item["snippet"])["title"]);
             Assert.Equal("unlisted", ((Dictionary<string, object>)item["status"])["privacyStatus"]);
             // Each upload's progress stays its own, and an unedited one keeps its file name.
             Assert.Equal(500000, youTube.Feedback.ContentSize);
-            item = (Dictionary<string, object>)((System.Collections.IList)standIn.Get("/youtube/v3/videos?id=" + Uploaded(Path.GetFileName(unedited)), Logic.yc.AccessToken)["items"])[0];
-            Assert.Equal(Path.GetFileName(unedited), ((Dictionary<string, object>)item["snippet"])["title"]);
+            Assert.Equal(Path.GetFileName(unedited), ((Dictionary<string, object>)YouTubeVideo(Path.GetFileName(unedited))["snippet"])["title"]);
 
             Assert.Equal(replaced, Uploaded(Path.GetFileName(replacement)));
             Assert.Equal(StandIn.Md5(File.ReadAllBytes(replacement)), standIn.Get(replaced, token)["md5"]);
