@@ -1,5 +1,5 @@
 // Stand-in for the CommandLineParser 1.9 library (Parser, OptionAttribute, HelpOptionAttribute),
-// written from the calls in 001_vimeoup: NuGet serves only 2.x, whose API differs.
+// written from the calls in vimeoup: NuGet serves only 2.x, whose API differs.
 using System;
 using System.Linq;
 using System.Reflection;
