@@ -22,14 +22,12 @@ namespace UploadStudio.Properties
         }
 
         [EditorBrowsable(EditorBrowsableState.Advanced)]
-        internal static System.Globalization.CultureInfo Culture
+        internal static CultureInfo Culture
         {
             // When left null, lookups use the current UI culture; setting it makes every property
             // below use that culture.
-            get => 
-                resourceCulture;
-            set => 
-                resourceCulture = value;
+            get => resourceCulture;
+            set => resourceCulture = value;
         }
 
         [EditorBrowsable(EditorBrowsableState.Advanced)]
@@ -41,8 +39,7 @@ namespace UploadStudio.Properties
                 // is no locking, so two threads may each build one.
                 if (object.ReferenceEquals(resourceMan, null))
                 {
-                    ResourceManager manager = new ResourceManager("UploadStudio.Properties.Resources", typeof(Resources).Assembly);
-                    resourceMan = manager;
+                    resourceMan = new ResourceManager("UploadStudio.Properties.Resources", typeof(Resources).Assembly);
                 }
                 return resourceMan;
             }
@@ -54,8 +51,7 @@ namespace UploadStudio.Properties
             {
                 // The name must match the resource key exactly, hyphens included; an unknown key
                 // yields null, which the cast passes on as a null bitmap.
-                object obj2 = ResourceManager.GetObject("bullhorn-4x", resourceCulture);
-                return (Bitmap)obj2;
+                return (Bitmap)ResourceManager.GetObject("bullhorn-4x", resourceCulture);
             }
         }
 
@@ -63,8 +59,7 @@ namespace UploadStudio.Properties
         {
             get
             {
-                object obj2 = ResourceManager.GetObject("chevron-right-4x", resourceCulture);
-                return (Bitmap)obj2;
+                return (Bitmap)ResourceManager.GetObject("chevron-right-4x", resourceCulture);
             }
         }
 
@@ -72,8 +67,7 @@ namespace UploadStudio.Properties
         {
             get
             {
-                object obj2 = ResourceManager.GetObject("cog-4x", resourceCulture);
-                return (Bitmap)obj2;
+                return (Bitmap)ResourceManager.GetObject("cog-4x", resourceCulture);
             }
         }
 
@@ -81,8 +75,7 @@ namespace UploadStudio.Properties
         {
             get
             {
-                object obj2 = ResourceManager.GetObject("green_100", resourceCulture);
-                return (Bitmap)obj2;
+                return (Bitmap)ResourceManager.GetObject("green_100", resourceCulture);
             }
         }
 
@@ -90,8 +83,7 @@ namespace UploadStudio.Properties
         {
             get
             {
-                object obj2 = ResourceManager.GetObject("layers-4x", resourceCulture);
-                return (Bitmap)obj2;
+                return (Bitmap)ResourceManager.GetObject("layers-4x", resourceCulture);
             }
         }
 
@@ -99,8 +91,7 @@ namespace UploadStudio.Properties
         {
             get
             {
-                object obj2 = ResourceManager.GetObject("logo_100", resourceCulture);
-                return (Bitmap)obj2;
+                return (Bitmap)ResourceManager.GetObject("logo_100", resourceCulture);
             }
         }
 
@@ -108,8 +99,7 @@ namespace UploadStudio.Properties
         {
             get
             {
-                object obj2 = ResourceManager.GetObject("media-pause-4x", resourceCulture);
-                return (Bitmap)obj2;
+                return (Bitmap)ResourceManager.GetObject("media-pause-4x", resourceCulture);
             }
         }
 
@@ -117,8 +107,7 @@ namespace UploadStudio.Properties
         {
             get
             {
-                object obj2 = ResourceManager.GetObject("minus-4x", resourceCulture);
-                return (Bitmap)obj2;
+                return (Bitmap)ResourceManager.GetObject("minus-4x", resourceCulture);
             }
         }
 
@@ -126,8 +115,7 @@ namespace UploadStudio.Properties
         {
             get
             {
-                object obj2 = ResourceManager.GetObject("plus-4x", resourceCulture);
-                return (Bitmap)obj2;
+                return (Bitmap)ResourceManager.GetObject("plus-4x", resourceCulture);
             }
         }
     }
