@@ -209,9 +209,9 @@ namespace UploadStudio
 				return;
 			}
 
-			var earlierData = new FileInfo(filename);
+			var fileInfo = new FileInfo(filename);
 			newInfo.Path = filename;
-			newInfo.Title = earlierData.Name;
+			newInfo.Title = fileInfo.Name;
 			newInfo.Description = "";
 			if (newInfo is YouTubeUploadInformation youTubeInfo)
 				youTubeInfo.Meta.Title = newInfo.Title;

@@ -36,7 +36,7 @@ namespace UploadStudio
             if (Feedback.LastByte >= Feedback.ContentSize)
                 return 1;
             // Decimal division keeps precision for large byte counts before narrowing to float.
-            return (float)((decimal)Feedback.LastByte / (decimal)Feedback.ContentSize);
+            return (float)((decimal)Feedback.LastByte / Feedback.ContentSize);
         }
 
         public override bool IsFinished()
@@ -78,7 +78,7 @@ namespace UploadStudio
                 Logic.SetStatus($"Uploading {Path}");
                 FileInfo fileinfo = new FileInfo(Path);
                 long FileSize = fileinfo.Length;
-                Logic.vc.UploadCallback = (f) => UploadCallback(f);
+                Logic.vc.UploadCallback = UploadCallback;
                 // Reuses a stored ticket so a resumed upload continues against the same ticket
                 // instead of requesting a new one.
                 if (Ticket == null)
@@ -118,9 +118,9 @@ namespace UploadStudio
         }
 
 
-        public void UploadCallback(VerifyFeedback _f)
+        public void UploadCallback(VerifyFeedback feedback)
         {
-            Feedback = _f;
+            Feedback = feedback;
             // The -1 "no feedback" progress is clamped to 0 before being reported as a percentage.
             Logic.Worker.ReportProgress((int)Math.Max(0, (GetProgress() * 100)));
         }
@@ -153,11 +153,11 @@ namespace UploadStudio
                 // tags
                 // add tags
                 Logic.SetStatus("Adding Tags for " + Title);
-                foreach (var _tag in Tags.Split(','))
+                foreach (var tag in Tags.Split(','))
                 {
-                    if (string.IsNullOrWhiteSpace(_tag))
+                    if (string.IsNullOrWhiteSpace(tag))
                         continue;
-                    Logic.vc.Request($"{videoUri}/tags/{Uri.EscapeDataString(_tag.Trim())}", "PUT", false);
+                    Logic.vc.Request($"{videoUri}/tags/{Uri.EscapeDataString(tag.Trim())}", "PUT", false);
                 }
 
                 // add to album

@@ -15,11 +15,11 @@ namespace UploadStudio
         private YouTubeMetadata meta = new YouTubeMetadata();
         public string Url;
         /// <summary>
-        /// 0x700000 bytes is 7 MiB per chunk, so a 70 MiB file goes up in ten chunks.
+        /// 7 MiB per chunk, so a 70 MiB file goes up in ten chunks.
         /// </summary>
-        public int ChunkSize = 0x700000;
+        public int ChunkSize = 1024 * 1024 * 7;
         public int MaxAttempts = 20;
-        public RedCorners.VerifyFeedback Feedback;
+        public VerifyFeedback Feedback;
         public long LastByte;
 
         public YouTubeUploadInformation()
@@ -43,8 +43,7 @@ namespace UploadStudio
             {
                 Logic.SetStatus("Uploading " + base.Path);
                 FileInfo info = new FileInfo(base.Path);
-                info.Length.ToString();
-                Logic.yc.UploadCallback = new Action<VerifyFeedback>(UploadCallback);
+                Logic.yc.UploadCallback = UploadCallback;
                 // Reusing a stored session Url lets a restarted upload continue from LastByte
                 // instead of opening a new session.
                 if (this.Url == null)
@@ -77,9 +76,9 @@ namespace UploadStudio
             }
         }
 
-        public void UploadCallback(VerifyFeedback _f)
+        public void UploadCallback(VerifyFeedback feedback)
         {
-            this.Feedback = _f;
+            this.Feedback = feedback;
             // Math.Max clamps the -1 "no feedback yet" value to zero, since the reported
             // percentage must not be negative.
             Logic.Worker.ReportProgress((int)Math.Max(0f, this.GetProgress() * 100f));
@@ -98,7 +97,7 @@ namespace UploadStudio
             }
             // Decimal division keeps precision for large byte counts; 350 of 1000 bytes gives
             // 0.35.
-            return (float)(((decimal)this.Feedback.LastByte) / ((decimal)this.Feedback.ContentSize));
+            return (float)((decimal)this.Feedback.LastByte / this.Feedback.ContentSize);
         }
 
         public override bool IsFinished()
@@ -116,8 +115,7 @@ namespace UploadStudio
 
         public YouTubeMetadata Meta
         {
-            get => 
-                this.meta;
+            get => this.meta;
             // Title and Description on the base are kept in step with the metadata whenever it is
             // replaced.
             set

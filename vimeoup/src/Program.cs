@@ -268,9 +268,9 @@ namespace vimeoup
             vc = VimeoClient.ReAuthorize(Settings.Default.Token,
                     Settings.Default.ApiKey.Replace("{0}", "YOUR_API_KEY"), Settings.Default.ApiSecret.Replace("{0}", "YOUR_API_SECRET"), Settings.Default.RedirectUrl);
 
-            // The user object is assumed to be a dictionary with a "name" entry. Otherwise the
-            // cast or lookup throws, and Main reports the error.
-            string currentUser = ((Dictionary<string, object>)vc.User)["name"].ToString();
+            // The user object is assumed to have a "name" entry. Otherwise the lookup throws, and
+            // Main reports the error.
+            string currentUser = vc.User["name"].ToString();
 
             Console.WriteLine("Logged in as {0}!", currentUser);
 
